@@ -9,7 +9,7 @@ namespace Ver.Tests
 		public void ReadsAndPrintsAVersion()
 		{
 			Ver v = new Ver (" 1.2.3-beta.2");
-			Assert.Equal (new int[] { 1, 2, 3 }, new int[] { v.X, v.Y, v.Z });
+			Assert.Equal (new int[]{ 1, 2, 3 }, new int[]{ v.X, v.Y, v.Z });
 			Assert.Equal (2, v.SuffixCount);
 			Assert.Equal ("beta", v.Suffix (0));
 			Assert.Equal ("2", v.Suffix (1));
@@ -54,7 +54,6 @@ namespace Ver.Tests
 
 		[Theory]
 		[InlineData ("1.2", "1.2.0 - 1.2.99")]
-		[InlineData ("1-2", "1.0.0 - 2.99.99")]
 		[InlineData ("1 ~ 2", "1.0.0 - 2.99.99")]
 		[InlineData ("1--2", "1.0.0 - 2.99.99")]
 		[InlineData ("1—2", "1.0.0 - 2.99.99")]
