@@ -282,7 +282,7 @@ namespace Ver
 
 		public override int GetHashCode()
 		{
-			return ToString ().GetHashCode ();
+			return new Ver (X, Y, Z).ToString ().GetHashCode ();
 		}
 
 		public static bool operator ==(Ver a, Ver b)

@@ -25,6 +25,7 @@ namespace Ver.Tests
 			Ver c = new Ver ("1.0.1");
 			Assert.True (a == b && !(a != b) && a <= b && a >= b && !(a < b) && !(a > b));
 			Assert.True (a.Equals (b));
+			Assert.Equal (a.GetHashCode (), b.GetHashCode ());
 			Assert.Equal (0, a.CompareTo (b));
 			Assert.True (b < c && b <= c && c > b && c >= b && b != c);
 			Assert.True (b.CompareTo (c) < 0);
