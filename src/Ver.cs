@@ -277,7 +277,7 @@ namespace Ver
 
 		public override bool Equals(object obj)
 		{
-			return this.CompareTo((Ver)obj) == 0;
+			return this.CompareTo(obj) == 0;
 		}
 
 		public override int GetHashCode()
